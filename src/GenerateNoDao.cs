@@ -1,0 +1,48 @@
+using NawaData.AccessDB;
+using System.Linq;
+
+namespace DatabaseCore
+{
+    public class GenerateNoDao : IGenerateNoDao
+    {
+        /// <summary>
+        /// Returns the next running number for key, starting at 1 for a new key.
+        /// </summary>
+        public int GenerateNo(string key)
+        {
+            using (var db = new ExportDBEntities())
+            {
+                var existing = db.tbl_GenerateNo.Where(x => x.Key == key).FirstOrDefault();
+
+                int newNo = 1;
+
+                if (existing == null)
+                {
+                    db.tbl_GenerateNo.Add(new tbl_GenerateNo()
+                    {
+                        Key = key,
+                        RunningNo = newNo
+                    });
+                }
+                else
+                {
+                    newNo = existing.RunningNo + 1;
+
+                    // Wraps after 999999, so the sequence goes 999998, 999999, 1, 2.
+                    if (newNo > 999999)
+                    {
+                        newNo = 1;
+                    }
+
+                    existing.RunningNo = newNo;
+                }
+
+                // The return value ignores how many rows SaveChanges reports, so the number is
+                // returned whether or not a row changed.
+                db.SaveChanges();
+
+                return newNo;
+            }
+        }
+    }
+}
