@@ -1,4 +1,3 @@
-using NawaData.AccessDB;
 using System.Linq;
 
 namespace DatabaseCore

@@ -2,7 +2,6 @@ namespace DatabaseCore
 {
     #region using
     using DatabaseCore.Dao;
-    using DatabaseCore.Dao.Logging;
     using System.Collections.Generic;
     #endregion
 

@@ -2,7 +2,6 @@ namespace DatabaseCore
 {
     #region using
     using DatabaseCore.Dao;
-    using DatabaseCore.Dao.Logging;
     using System.Collections.Generic;
     using System.Security.Cryptography;
     #endregion
@@ -11,7 +10,7 @@ namespace DatabaseCore
     /// <summary>
     /// User accounts with login, password and PIN operations.
     /// </summary>
-    public interface IUserDao
+    public partial interface IUserDao
     {
         /// <summary>
         /// active defaults to true.

@@ -1,6 +1,4 @@
 using ElbetroData.Dao;
-using ElbetroData.vmte020_export_otd;
-using ElbetroData.vmte020_export_otd_log;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;

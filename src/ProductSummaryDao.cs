@@ -1,7 +1,5 @@
 using DatabaseCore.Dto;
 using ElbetroData.Dao;
-using ElbetroData.vmte020_export_otd;
-using ElbetroData.vmte020_export_otd_log;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;

@@ -1,4 +1,3 @@
-using NawaData;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,7 +1,7 @@
 using DatabaseCore.Dao;
 using DatabaseCore.Dto;
-using NawaData;
-using NawaData.Dao;
+using ElbetroData;
+using ElbetroData.Dao;
 using System;
 using System.Collections.Generic;
 using System.Linq;

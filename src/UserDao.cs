@@ -146,5 +146,16 @@ namespace DatabaseCore
                 return d.SaveChanges() > 0;
             }
         }
+        public bool Delete(int id)
+        {
+            using (ExportDBEntities d = new ExportDBEntities())
+            {
+                var data = d.tbl_User.Where(x => x.Id == id).FirstOrDefault();
+                if (data == null) return false;
+
+                d.tbl_User.Remove(data);
+                return d.SaveChanges() > 0;
+            }
+        }
     }
 }

@@ -1,6 +1,4 @@
 using DatabaseCore.Dao.Interface;
-using DatabaseCore.Dto.Report.ProductBalance;
-using DatabaseCore.table;
 
 using System;
 using System.Collections.Generic;
@@ -10,7 +8,6 @@ using ElbetroData.Dao;
 using System.Data;
 using ElbetroData;
 using DatabaseCore.Dto;
-using DatabaseCore.Model.ElbetroData;
 
 namespace DatabaseCore.Dao
 {

@@ -1,10 +1,6 @@
 using DatabaseCore.Dao.Interface;
 using DatabaseCore.Dto;
 using DatabaseCore.Dto.Movement;
-using DatabaseCore.Dto.Report.ChangeHistory;
-using DatabaseCore.Dto.Report.FeedStockMovement;
-using DatabaseCore.Dto.Report.ProductBalance;
-using DatabaseCore.table;
 
 
 using System;
@@ -13,7 +9,6 @@ using System.Linq;
 
 
 using ElbetroData.Dao;
-using DatabaseCore.Model.ElbetroData;
 
 namespace DatabaseCore.Dao
 {

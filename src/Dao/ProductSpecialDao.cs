@@ -1,4 +1,3 @@
-using DatabaseCore.table;
 
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,3 @@
-using DatabaseCore.Model.DWH;
-using DatabaseCore.Model.ElbetroData;
-using DatabaseCore.table;
 using System.Data.Entity;
 
 using System.Data.SqlClient;

@@ -1,0 +1,7 @@
+namespace DatabaseCore
+{
+    public class tbl_OrderStatus
+    {
+        public int Id { get; set; }
+    }
+}
