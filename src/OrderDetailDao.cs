@@ -221,10 +221,10 @@ namespace DatabaseCore
                 IQueryable<tbl_OrderDetail> Data = dbContext.tbl_OrderDetail.Where(x => x.OrderNo == orderNo &&
                                                                        x.ItemNo == itemNo);
 
-                if (Data == null)
+                tbl_OrderDetail dbData = Data.FirstOrDefault();
+                if (dbData == null)
                     return false;
 
-                tbl_OrderDetail dbData = Data.FirstOrDefault();
                 dbData.ReceivedQty = dbData.ReceivedQty + receivedQty;
                 dbData.RemainingQty = dbData.RemainingQty - receivedQty;
                 dbData.ApproveQty = approvedQty;
@@ -246,10 +246,10 @@ namespace DatabaseCore
                 IQueryable<tbl_OrderDetail> Data = dbContext.tbl_OrderDetail.Where(x => x.OrderNo == orderNo &&
                                                                        x.MaterialNo == Matno);
 
-                if (Data == null)
+                tbl_OrderDetail dbData = Data.FirstOrDefault();
+                if (dbData == null)
                     return false;
 
-                tbl_OrderDetail dbData = Data.FirstOrDefault();
                 dbData.ReceivedQty = dbData.ReceivedQty + receivedQty;
                 dbData.RemainingQty = dbData.RemainingQty - receivedQty;
                 dbData.IsReviseQtyFromQueue = true;
@@ -270,10 +270,10 @@ namespace DatabaseCore
                 IQueryable<tbl_OrderDetail> Data = dbContext.tbl_OrderDetail.Where(x => x.OrderNo == orderNo &&
                                                                        x.MaterialNo == Matno);
 
-                if (Data == null)
+                tbl_OrderDetail dbData = Data.FirstOrDefault();
+                if (dbData == null)
                     return false;
 
-                tbl_OrderDetail dbData = Data.FirstOrDefault();
                 dbData.Plant = plant;
                 dbData.IsRevisePlantFromQueue = true;
                 dbData.UpdateBy = updateBy;
@@ -319,10 +319,10 @@ namespace DatabaseCore
             {
                 var data = dbContext.tbl_OrderDetail.Where(x => x.OrderNo == orderNo &&
                                                                        x.MaterialNo == materialNo);
-                if (data == null) return false;
+                tbl_OrderDetail record = data.FirstOrDefault();
+                if (record == null) return false;
                 else
                 {
-                    tbl_OrderDetail record = data.FirstOrDefault();
                     record.RemainingQty -= mappedQty;
                     record.UpdateBy = updateBy;
                     record.UpdateDate = DateTime.Now;
@@ -357,10 +357,10 @@ namespace DatabaseCore
             {
                 var data = dbContext.tbl_OrderDetail.Where(x => x.OrderNo == orderNo &&
                                                                     x.MaterialNo == materialNo);
-                if (data == null) return false;
+                tbl_OrderDetail record = data.FirstOrDefault();
+                if (record == null) return false;
                 else
                 {
-                    tbl_OrderDetail record = data.FirstOrDefault();
                     record.RemainingQty = record.Qty;
                     record.ReceivedQty = 0;
                     record.UpdateBy = updateBy;

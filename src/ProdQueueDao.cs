@@ -119,10 +119,9 @@ namespace DatabaseCore
             using (var dbEntities = new ExportDBEntities())
             {
                 var updateQueue = dbEntities.ProdQueue.Where(q => q.id == qid).FirstOrDefault();
-                // When the row is missing, the null-conditional yields null and ?? gives false, so
-                // the method does not return here and the next line throws. When IsProcessing is
-                // false, it returns false without changing anything.
-                if (!updateQueue?.IsProcessing ?? false)
+                // A missing row, or one whose IsProcessing is false, returns false without changing
+                // anything.
+                if (!(updateQueue?.IsProcessing ?? false))
                 {
                     return false;
                 }
@@ -141,7 +140,7 @@ namespace DatabaseCore
                     var updateQueue = dbEntities.ProdQueue.Where(q => q.id == item.id).FirstOrDefault();
                     // One row with IsProcessing false aborts the whole batch before saving, so no
                     // priorities are changed.
-                    if (!updateQueue?.IsProcessing ?? false)
+                    if (!(updateQueue?.IsProcessing ?? false))
                     {
                         return false;
                     }
@@ -156,6 +155,7 @@ namespace DatabaseCore
         {
             using (var dbEntities = new ExportDBEntities())
             {
+                dbEntities.ProdQueue.Attach(entity);
                 dbEntities.ProdQueue.Remove(entity);
                 return dbEntities.SaveChanges() > 0;
             }
@@ -166,9 +166,9 @@ namespace DatabaseCore
             using (var dbEntities = new ExportDBEntities())
             {
                 var queue = dbEntities.ProdQueue.Where(q => q.id == id).FirstOrDefault();
-                // Same guard as the pause method: a missing id throws when the transaction is
-                // built below, and a row that is not processing returns false.
-                if (!queue?.IsProcessing ?? false)
+                // Same guard as the pause method: a missing id, or a row that is not processing,
+                // returns false.
+                if (!(queue?.IsProcessing ?? false))
                 {
                     return false;
                 }
@@ -231,7 +231,7 @@ namespace DatabaseCore
                     // A row that is not processing aborts the loop. Changes already made to
                     // earlier rows, and calls to OrderDetailDao, are not rolled back, but this
                     // context never saves them.
-                    if (!q?.IsProcessing ?? false)
+                    if (!(q?.IsProcessing ?? false))
                     {
                         return false;
                     }

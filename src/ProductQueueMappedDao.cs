@@ -38,8 +38,9 @@ namespace DatabaseCore
         {
             using (var dbEntities = new ExportDBEntities())
             {
-                // Remove expects an entity tracked by this context; one loaded by another context
-                // has to be attached first or Remove throws.
+                // Remove expects an entity tracked by this context, so the caller's entity, loaded
+                // by another context, is attached first.
+                dbEntities.ProductQueueMapped.Attach(entity);
                 dbEntities.ProductQueueMapped.Remove(entity);
                 return dbEntities.SaveChanges() > 0;
             }
