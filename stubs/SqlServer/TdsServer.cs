@@ -40,6 +40,7 @@ public sealed class TdsServer
             while (true)
             {
                 var client = listener.AcceptTcpClient();
+                client.NoDelay = true;
                 new Thread(() => new Session(client, catalogs).Run()) { IsBackground = true }.Start();
             }
         }) { IsBackground = true }.Start();
@@ -66,6 +67,7 @@ sealed class Catalog
     {
         var db = new SqliteConnection(connectionString);
         db.Open();
+        Session.Run(db, "PRAGMA busy_timeout=30000");
         return db;
     }
 }
