@@ -57,17 +57,17 @@ sealed class Catalog
     {
         connectionString = new SqliteConnectionStringBuilder { DataSource = file }.ToString();
         using var db = Open();
-        Session.Run(db, "PRAGMA journal_mode=WAL");
+        Session.NonQuery(db, "PRAGMA journal_mode=WAL");
         foreach (var batch in Regex.Split(script, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
             foreach (var statement in TSql.Translate(batch, Declared))
-                Session.Run(db, statement);
+                Session.NonQuery(db, statement);
     }
 
     public SqliteConnection Open()
     {
         var db = new SqliteConnection(connectionString);
         db.Open();
-        Session.Run(db, "PRAGMA busy_timeout=30000");
+        Session.NonQuery(db, "PRAGMA busy_timeout=30000");
         return db;
     }
 }
@@ -92,7 +92,7 @@ sealed class Session
         w = new BinaryWriter(output);
     }
 
-    public static void Run(SqliteConnection db, string sql)
+    public static void NonQuery(SqliteConnection db, string sql)
     {
         using var command = db.CreateCommand();
         command.CommandText = sql;
@@ -128,7 +128,7 @@ sealed class Session
                 Flush();
             }
         }
-        catch (Exception e) when (e is IOException or EndOfStreamException) { }
+        catch (IOException) { }
         finally
         {
             db?.Dispose();
@@ -198,7 +198,7 @@ sealed class Session
     /// <summary>A pooled connection handed out again: what it left open is rolled back.</summary>
     void Reset()
     {
-        if (transaction != 0) Run(db!, "ROLLBACK");
+        if (transaction != 0) NonQuery(db!, "ROLLBACK");
         transaction = 0;
         EnvChange(18, [0], [0]);
     }
@@ -313,7 +313,7 @@ sealed class Session
                 else Done(done, (ushort)(reader.RecordsAffected >= 0 ? 0x11 : 0x01), 0xC3, Math.Max(reader.RecordsAffected, 0));
             }
         }
-        catch (Exception e) when (e is SqliteException or FormatException or InvalidCastException or OverflowException)
+        catch (SqliteException e)
         {
             Error(e.Message);
             status = 0x02;
@@ -364,13 +364,13 @@ sealed class Session
         var request = BitConverter.ToUInt16(payload, BitConverter.ToInt32(payload, 0));
         if (request == 5)
         {
-            Run(db!, "BEGIN IMMEDIATE");
+            NonQuery(db!, "BEGIN IMMEDIATE");
             transaction = Interlocked.Increment(ref lastTransaction);
             EnvChange(8, [8, .. BitConverter.GetBytes(transaction)], [0]);
         }
         else if (request is 7 or 8)
         {
-            if (transaction != 0) Run(db!, request == 7 ? "COMMIT" : "ROLLBACK");
+            if (transaction != 0) NonQuery(db!, request == 7 ? "COMMIT" : "ROLLBACK");
             EnvChange((byte)(request == 7 ? 9 : 10), [0], [8, .. BitConverter.GetBytes(transaction)]);
             transaction = 0;
         }
