@@ -10,8 +10,12 @@ namespace DatabaseCore
         public int GenerateNo(string key)
         {
             using (var db = new ExportDBEntities())
+            using (var transaction = db.Database.BeginTransaction())
             {
-                var existing = db.tbl_GenerateNo.Where(x => x.Key == key).FirstOrDefault();
+                // The key's row, or the place for a new one, stays locked until the commit, so two
+                // calls for the same key take turns instead of reading the same number.
+                var existing = db.tbl_GenerateNo.SqlQuery("SELECT * FROM tbl_GenerateNo WITH (UPDLOCK, HOLDLOCK) WHERE [Key] = @key",
+                    new System.Data.SqlClient.SqlParameter("@key", key)).FirstOrDefault();
 
                 int newNo = 1;
 
@@ -39,6 +43,7 @@ namespace DatabaseCore
                 // The return value ignores how many rows SaveChanges reports, so the number is
                 // returned whether or not a row changed.
                 db.SaveChanges();
+                transaction.Commit();
 
                 return newNo;
             }

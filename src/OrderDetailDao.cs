@@ -34,6 +34,7 @@ namespace DatabaseCore
             using (var dbContext = new ExportDBEntities())
             {
                 var data = dbContext.tbl_OrderDetail.Where(x => x.OrderNo == entity.OrderNo && x.ItemNo == entity.ItemNo).FirstOrDefault();
+                if (data == null) return false;
                 data.ItemId= entity.ItemId;
                 data.MaterialNo = entity.MaterialNo;
                 data.Plant = entity.Plant;
@@ -63,7 +64,9 @@ namespace DatabaseCore
             {
                 // i is the item's position in the list. It gives new rows their ItemNo, so list
                 // order matters. For example, an unmatched third item becomes ItemNo 3, whatever
-                // ItemNo it carried.
+                // ItemNo it carried, unless the order already has a line numbered 3 or higher: then
+                // it takes the number after the highest, so it never clashes with a stored line.
+                int maxItemNo = dbContext.tbl_OrderDetail.Where(x => x.OrderNo == orderNo).Select(x => (int?)x.ItemNo).Max() ?? 0;
                 int i = 0;
                 foreach(var item in entity)
                 {
@@ -74,7 +77,7 @@ namespace DatabaseCore
                         // line starts with nothing received and its full Qty open.
                         tbl_OrderDetail dbData = entity[i];
                         dbData.OrderNo = orderNo;
-                        dbData.ItemNo = i+1;
+                        dbData.ItemNo = maxItemNo = Math.Max(i+1, maxItemNo+1);
                         dbData.CreateBy = userName;
                         // New lines carry the date without time, while the quantity updates below
                         // stamp DateTime.Now.

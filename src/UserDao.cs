@@ -12,7 +12,7 @@ namespace DatabaseCore
             {
                 var lstUser =
                                    d.tbl_User
-                                    .Select(x => x)
+                                    .Where(x => x.Active == active)
                                     .ToList();
 
                 var roleQuery = d.tbl_Role

@@ -41,7 +41,7 @@ namespace DatabaseCore.Dao
             var country = context.tbl_Order.Where(d=>d.OrderNo == orderno).Select(d => d.PortOfDestination).FirstOrDefault();
             var option = context.CountryDestination.Select(c => c).ToList();
             // Only the first matching country's location is used when several rows share a name.
-            var location = option.Where(cs => cs.Country.ToLower().Trim() == country.ToLower().Trim()).Select(cs => cs.PlanLocation).FirstOrDefault();
+            var location = option.Where(cs => cs.Country.ToLower().Trim() == country?.ToLower().Trim()).Select(cs => cs.PlanLocation).FirstOrDefault();
             var plants = context.tbl_PlantDomExport.Where(p => p.Location == location);
          
             return plants.ToList();

@@ -67,6 +67,8 @@ static class TSql
         code = Regex.Replace(code, @"\[dbo\]\.|\bdbo\.", "", I);
         code = Regex.Replace(code, @"\bINSERT\s+(?!INTO\b)", "INSERT INTO ", I);
         code = Regex.Replace(code, @"\bDELETE\s+(?!FROM\b)", "DELETE FROM ", I);
+        // Lock hints go: a transaction here begins IMMEDIATE, which already takes SQLite's one write lock.
+        code = Regex.Replace(code, @"\bWITH\s*\(\s*UPDLOCK\s*,\s*HOLDLOCK\s*\)", "", I);
         code = Regex.Replace(code, @"\bscope_identity\s*\(\s*\)", "last_insert_rowid()", I);
         code = Regex.Replace(code, @"@@ROWCOUNT\b", "changes()", I);
         return Regex.Replace(code, @"\bSysDateTime\s*\(\s*\)", "strftime('%Y-%m-%d %H:%M:%f', 'now', 'localtime')", I);

@@ -27,6 +27,7 @@ public class LookupTests
         Assert.Contains(dao.GetAllPlant(), p => p.PlantDom == "J4-D3");
         Assert.Equal(new[] { "J4-D1", "J4-D2" }, dao.GetPlantByLocation("j4-osaka").Select(p => p.PlantDom).OrderBy(p => p));
         Assert.Equal(new[] { "J4-D1", "J4-D2" }, dao.GetAllPlantByCountryExport("J4-O1").Select(p => p.PlantDom).OrderBy(p => p));
+        Assert.Empty(dao.GetAllPlantByCountryExport("J4-none"));
     }
 
     [Fact]
@@ -65,6 +66,8 @@ public class LookupTests
         var dao = new GenerateNoDao();
         Assert.Equal(1, dao.GenerateNo("J7-KEY"));
         Assert.Equal(2, dao.GenerateNo("J7-KEY"));
+        var concurrent = Enumerable.Range(0, 40).AsParallel().WithDegreeOfParallelism(4).Select(_ => dao.GenerateNo("J7-RACE")).ToArray();
+        Assert.Equal(Enumerable.Range(1, 40), concurrent.OrderBy(n => n));
     }
 
     [Fact]

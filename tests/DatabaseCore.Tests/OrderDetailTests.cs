@@ -20,6 +20,7 @@ public class OrderDetailTests
         Assert.Equal(3, dao.SearchByOrderNo("J8").Count);
         var line = dao.GetOrderDetail("J8", 2);
         Assert.Equal(("P7", 25, 1.25m), (line.Plant, line.Qty, line.Rate));
+        Assert.False(dao.Update(new tbl_OrderDetail { OrderNo = "J8", ItemNo = 9, MaterialNo = "M9" }));
     }
 
     [Fact]
@@ -38,6 +39,11 @@ public class OrderDetailTests
         var added = dao.GetOrderDetail("J8L", 2);
         Assert.Equal(("M2", 0, 5, "bob"), (added.MaterialNo, added.ReceivedQty, added.RemainingQty, added.CreateBy));
         Assert.Null(dao.GetOrderDetail("J8L", 7));
+
+        Db.Line("J8L", 3, "M3", 3);
+        dao.Delete("J8L", "M2");
+        Assert.True(dao.Update(new List<tbl_OrderDetail> { new() { ItemNo = 1, Qty = 12 }, new() { ItemNo = 3, Qty = 3 }, new() { MaterialNo = "M4", Qty = 4 } }, "J8L", "bob"));
+        Assert.Equal(new[] { (1, "M1"), (3, "M3"), (4, "M4") }, dao.SearchByOrderNo("J8L").Select(l => (l.ItemNo, l.MaterialNo)).OrderBy(l => l));
     }
 
     [Fact]
