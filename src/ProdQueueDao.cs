@@ -76,17 +76,17 @@ namespace DatabaseCore
 
                 var arrprodCode = entity.Select(q => q.ProductCode).Distinct().ToArray();
                 var prodDao = new ProductsDao();
-                var arrProductName = prodDao.getProductNames(arrprodCode);
+                var products = prodDao.getProductNames(arrprodCode);
 
                 foreach (var q in entity)
                 {
-                    foreach (var q2 in arrProductName)
+                    foreach (var product in products)
                     {
                         // A code with no name match keeps whatever ProductName was loaded from the
                         // queue row.
-                        if (q.ProductCode == q2.mmatno)
+                        if (q.ProductCode == product.mmatno)
                         {
-                            q.ProductName = q2.mmateng;
+                            q.ProductName = product.mmateng;
                         }
                     }
                 }
@@ -212,11 +212,11 @@ namespace DatabaseCore
             {
                 // Deletes every queue row for the order, including paused ones, and logs no
                 // transaction.
-                var queries = db.Database.ExecuteSqlCommand(
+                var deletedRows = db.Database.ExecuteSqlCommand(
                     "DELETE FROM ProdQueue WHERE OrderNo = @OrderNo",
                     new SqlParameter("@OrderNo", OrderNo)
                 );
-                return queries > 0;
+                return deletedRows > 0;
             }
         }
 

@@ -52,18 +52,18 @@ namespace DatabaseCore
         {
             using (var exportDB = new ExportDBEntities())
             {
-                var item = exportDB.tbl_Transaction.Where(x => x.OrderNo == OrderNo && x.MaterialNo == MatNo).ToList();
+                var transactions = exportDB.tbl_Transaction.Where(x => x.OrderNo == OrderNo && x.MaterialNo == MatNo).ToList();
 
                 DatabaseCore.Dao.ProductMovementDaocs productMovementDao = new DatabaseCore.Dao.ProductMovementDaocs();
                 var listPalletId = new List<decimal>();
-                foreach (var t in item)
+                foreach (var t in transactions)
                 {
                     // Null pallet ids are skipped here, so the ?? 0 fallback below is never used.
                     if (t.PalletDetailId != null)
                         listPalletId.Add(t.PalletDetailId ?? 0);
                 }
                 var listPalletIdInfo = productMovementDao.getMoveTypeByPalletIds(listPalletId);
-                foreach (var a in item)
+                foreach (var a in transactions)
                 {
                     foreach (var b in listPalletIdInfo)
                     {
@@ -77,7 +77,7 @@ namespace DatabaseCore
                     }
                 }
 
-                return item.ToList();
+                return transactions.ToList();
             }
         }
         /// <summary>

@@ -39,9 +39,9 @@ namespace DatabaseCore.Dao
         {
             using var context = new ExportDBEntities();
             var country = context.tbl_Order.Where(d=>d.OrderNo == orderno).Select(d => d.PortOfDestination).FirstOrDefault();
-            var option = context.CountryDestination.Select(c => c).ToList();
+            var countries = context.CountryDestination.Select(c => c).ToList();
             // Only the first matching country's location is used when several rows share a name.
-            var location = option.Where(cs => cs.Country.ToLower().Trim() == country?.ToLower().Trim()).Select(cs => cs.PlanLocation).FirstOrDefault();
+            var location = countries.Where(cs => cs.Country.ToLower().Trim() == country?.ToLower().Trim()).Select(cs => cs.PlanLocation).FirstOrDefault();
             var plants = context.tbl_PlantDomExport.Where(p => p.Location == location);
          
             return plants.ToList();
