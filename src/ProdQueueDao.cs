@@ -23,8 +23,7 @@ namespace DatabaseCore
             using (var dbEntities = new ExportDBEntities())
             {
                 // Only active rows are deleted; paused rows (IsActive false) stay in the queue.
-                int result = dbEntities.Database.ExecuteSqlCommand("delete ProdQueue where IsActive = 'true'");
-                return result;
+                return dbEntities.Database.ExecuteSqlCommand("delete ProdQueue where IsActive = 'true'");
             }
         }
 

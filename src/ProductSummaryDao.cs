@@ -31,9 +31,7 @@ namespace DatabaseCore
         {
             using (var entities = new ExportDBEntities())
             {
-                var query = entities.Database.SqlQuery<ProductSummaryDto>("SELECT * FROM [dbo].[View_ProductSummary]").ToList();
-
-                return query;
+                return entities.Database.SqlQuery<ProductSummaryDto>("SELECT * FROM [dbo].[View_ProductSummary]").ToList();
             }
         }
     }

@@ -12,8 +12,7 @@ namespace DatabaseCore
         {
             using (var db = new ExportDBEntities())
             {
-                var material = db.DataProduct.Where(x => x.Prod_no_7 == productCode).Select(x => x.Prod_no_18).FirstOrDefault();
-                return material;
+                return db.DataProduct.Where(x => x.Prod_no_7 == productCode).Select(x => x.Prod_no_18).FirstOrDefault();
             }
         }
     }

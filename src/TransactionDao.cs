@@ -54,7 +54,7 @@ namespace DatabaseCore
             {
                 var transactions = exportDB.tbl_Transaction.Where(x => x.OrderNo == OrderNo && x.MaterialNo == MatNo).ToList();
 
-                DatabaseCore.Dao.ProductMovementDaocs productMovementDao = new DatabaseCore.Dao.ProductMovementDaocs();
+                var productMovementDao = new ProductMovementDaocs();
                 var listPalletId = new List<decimal>();
                 foreach (var t in transactions)
                 {

@@ -20,8 +20,7 @@ namespace DatabaseCore.Dao
         public string GetPlantExport(string PlantDom)
         {
             using var context = new ExportDBEntities();          
-            var data= context.tbl_PlantDomExport.Where(x => x.PlantDom.Equals(PlantDom, StringComparison.InvariantCultureIgnoreCase)).Select(x=> x.PlantExport).FirstOrDefault();
-            return data;
+            return context.tbl_PlantDomExport.Where(x => x.PlantDom.Equals(PlantDom, StringComparison.InvariantCultureIgnoreCase)).Select(x=> x.PlantExport).FirstOrDefault();
         }
 
         public List<tbl_PlantDomExport> GetAllPlant()
@@ -53,8 +52,7 @@ namespace DatabaseCore.Dao
         public List<tbl_PlantDomExport> GetPlantByLocation(string Location)
         {
             using var context = new ExportDBEntities();
-            var data = context.tbl_PlantDomExport.Where(x => x.Location.Equals(Location, StringComparison.InvariantCultureIgnoreCase)).ToList();
-            return data;
+            return context.tbl_PlantDomExport.Where(x => x.Location.Equals(Location, StringComparison.InvariantCultureIgnoreCase)).ToList();
         }
     }
 }
